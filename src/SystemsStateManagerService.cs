@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading;
 using NationalInstruments.Skyline.MessageBus;
-using NationalInstruments.Skyline.SkylineMessageLibrary.MessageObjects;
 using NationalInstruments.Skyline.SkylineMessageLibrary.ConfigurationMessages;
 using System.Collections.Generic;
 using NationalInstruments.Skyline.SkylineUtilities;

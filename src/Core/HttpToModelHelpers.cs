@@ -14,7 +14,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// </summary>
         /// <param name="distribution">state distribution</param>
         /// <returns>state distribution</returns>
-        internal static DataTypes.StateDistribution HttpToMoldelStateDistribution(HttpTypes.StateDistribution distribution)
+        internal static DataTypes.StateDistribution HttpToMoldelStateDistribution(this HttpTypes.StateDistribution distribution)
         {
             // The indexer throws KeyNotFoundException for an HTTP value that is not in the map.
             return DataTypes.HttpToMoldelStateDistribution[distribution];
@@ -25,7 +25,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// </summary>
         /// <param name="architecture">state architecture</param>
         /// <returns>state architecture</returns>
-        internal static DataTypes.StateArchitecture HttpToMoldelStateArchitecture(HttpTypes.StateArchitecture architecture)
+        internal static DataTypes.StateArchitecture HttpToMoldelStateArchitecture(this HttpTypes.StateArchitecture architecture)
         {
             return DataTypes.HttpToMoldelStateArchitecture[architecture];
         }
@@ -35,7 +35,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// </summary>
         /// <param name="feeds">feeds</param>
         /// <returns>list of feeds</returns>
-        internal static List<ModelTypes.Feed> ToModelFeeds(IEnumerable<HttpTypes.Feed> feeds)
+        internal static List<ModelTypes.Feed> ToModelFeeds(this IEnumerable<HttpTypes.Feed> feeds)
         {
             // A null input gives an empty list. Null items are skipped and the remaining items
             // keep their order.
@@ -65,7 +65,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// </summary>
         /// <param name="packages">list of packages</param>
         /// <returns>list of packages</returns>
-        internal static List<ModelTypes.Package> ToModelPackages(IEnumerable<HttpTypes.Package> packages)
+        internal static List<ModelTypes.Package> ToModelPackages(this IEnumerable<HttpTypes.Package> packages)
         {
             // A null input gives an empty list. Null items are skipped and the remaining items
             // keep their order.

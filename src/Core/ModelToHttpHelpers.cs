@@ -64,7 +64,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// <param name="states">states</param>
         /// <param name="totalStateCount">total state count</param>
         /// <returns>state description list</returns>
-        internal static Http.StateDescriptionListResponse ToHttpStateDescriptionList(IEnumerable<Model.SystemStateEntry> states, int totalStateCount)
+        internal static Http.StateDescriptionListResponse ToHttpStateDescriptionList(this IEnumerable<Model.SystemStateEntry> states, int totalStateCount)
         {
             // totalStateCount is taken from the caller and can differ from the number of states
             // passed in.
@@ -145,7 +145,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// <param name="state">system state</param>
         /// <param name="id">id of the state</param>
         /// <returns>state response</returns>
-        internal static Http.StateResponse ToHttpState(Model.SystemState state, string id)
+        internal static Http.StateResponse ToHttpState(this Model.SystemState state, string id)
         {
             // Id comes from the parameter, not from the metadata. Both enum values use the reverse
             // lookups above.

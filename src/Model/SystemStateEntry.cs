@@ -2,7 +2,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Model
 {
    using System;
    using System.Collections.Generic;
-   using NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
+   using static NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
 
    /// <summary>
    /// Describes a systems state.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using NationalInstruments.Skyline.DataStore.Contracts.Traceability;
 using NationalInstruments.Skyline.DataStore.Providers.Git;
 using NationalInstruments.Skyline.SystemsStateManager.Errors;
 using NationalInstruments.Skyline.SystemsStateManager.Model;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using NationalInstruments.Skyline.DataStore.Providers.Git;
-using NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
+using static NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
 using NationalInstruments.Skyline.SystemsStateManager.Model;
 
 namespace NationalInstruments.Skyline.SystemsStateManager.States

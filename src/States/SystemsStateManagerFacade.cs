@@ -5,13 +5,14 @@ using MongoDB.Bson;
 using NationalInstruments.Skyline.DataStore.Core;
 using NationalInstruments.Skyline.DataStore.Providers.Git;
 using NationalInstruments.Skyline.MessageBus.Interfaces;
-using NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
+using static NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
 using NationalInstruments.Skyline.SystemsStateManager.Errors;
 using NationalInstruments.Skyline.SystemsStateManager.Model;
 using NationalInstruments.Skyline.SystemsStateManager.Revisions;
 using NationalInstruments.Skyline.SystemsStateManager.SaltState;
 using NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer;
 using MessageBus = NationalInstruments.Skyline.MessageBus;
+using Serializer = NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer;
 
 namespace NationalInstruments.Skyline.SystemsStateManager.States
 {

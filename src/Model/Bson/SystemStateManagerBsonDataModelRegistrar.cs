@@ -1,5 +1,5 @@
 using NationalInstruments.Skyline.DataStore.Providers.Mongo;
-using NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
+using static NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization;
 using NationalInstruments.Skyline.SystemsStateManager.Http;

@@ -6,7 +6,11 @@ namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v
    using SkylineUtilities.WebServices;
 
    using NationalInstruments.Skyline.SystemsStateManager.Core;
-   using NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
+   using static NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
+   using StateDistribution = NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes.StateDistribution;
+   using StateArchitecture = NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes.StateArchitecture;
+   using Feed = NationalInstruments.Skyline.SystemsStateManager.Model.Feed;
+   using Package = NationalInstruments.Skyline.SystemsStateManager.Model.Package;
    using NationalInstruments.Skyline.SystemsStateManager.Errors;
    using NationalInstruments.Skyline.SystemsStateManager.Http;
    using NationalInstruments.Skyline.SystemsStateManager.Model;

@@ -1,12 +1,10 @@
-using NationalInstruments.Skyline.SkylineUtilities.Logging;
 using NationalInstruments.Skyline.SkylineUtilities.WebServices;
 using NationalInstruments.Skyline.SystemsStateManager.Core;
-using NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
+using static NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
 using NationalInstruments.Skyline.SystemsStateManager.Errors;
 using NationalInstruments.Skyline.SystemsStateManager.Http;
 using NationalInstruments.Skyline.SystemsStateManager.States;
 using NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http;
-using NationalInstruments.Skyline.MessageBus.Transport.HTTP;
 using NationalInstruments.Skyline.MessageBus;
 using NationalInstruments.Skyline.SystemsStateManager.SaltState;
 using NationalInstruments.Skyline.SystemsStateManager.Model;

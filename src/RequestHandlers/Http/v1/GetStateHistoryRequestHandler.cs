@@ -1,5 +1,4 @@
 using NationalInstruments.Skyline.SystemsStateManager.States;
-using NationalInstruments.Skyline.SkylineUtilities.Logging;
 using NationalInstruments.Skyline.SkylineUtilities.WebServices;
 using NationalInstruments.Skyline.SystemsStateManager.Core;
 using NationalInstruments.Skyline.SystemsStateManager.Http;

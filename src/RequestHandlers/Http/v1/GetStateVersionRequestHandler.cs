@@ -1,4 +1,3 @@
-using NationalInstruments.Skyline.SkylineUtilities.Logging;
 using NationalInstruments.Skyline.SkylineUtilities.WebServices;
 using NationalInstruments.Skyline.SystemsStateManager.Core;
 using NationalInstruments.Skyline.SystemsStateManager.Http;

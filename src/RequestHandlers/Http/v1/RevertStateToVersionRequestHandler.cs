@@ -4,10 +4,9 @@ using NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http;
 using NationalInstruments.Skyline.SystemsStateManager.States;
 using System;
 using NationalInstruments.Skyline.MessageBus;
-using NationalInstruments.Skyline.SkylineUtilities.Logging;
 using NationalInstruments.Skyline.SkylineUtilities.WebServices;
 using NationalInstruments.Skyline.SystemsStateManager.Core;
-using NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
+using static NationalInstruments.Skyline.SystemsStateManager.Core.DataTypes;
 using NationalInstruments.Skyline.SystemsStateManager.Revisions;
 
 namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v1

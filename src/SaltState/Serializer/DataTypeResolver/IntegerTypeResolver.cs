@@ -53,7 +53,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.D
                 if (value.StartsWith("0o", StringComparison.OrdinalIgnoreCase))
                 {
                     // A prefix with no valid octal digits after it, such as "0o9", throws a
-                    // FormatException, which none of the catches below handle.
+                    // FormatException, which is caught below so the scalar stays a string.
                     return Convert.ToInt32(value.Substring(2), 8);
                 }
             }
@@ -64,6 +64,8 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.D
             catch (InvalidOperationException)
             { }
             catch (OverflowException)
+            { }
+            catch (FormatException)
             { }
             return null;
         }
