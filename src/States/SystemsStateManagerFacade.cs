@@ -268,7 +268,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
             catch (StateInvalidYamlFormatException)
             {
                 _logger.Error("Import State - Invalid yaml format.");
-                throw new InvalidArgumentException();
+                throw;
             }
             catch (UnsupportedStateException)
             {
@@ -322,7 +322,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
             catch (StateInvalidYamlFormatException)
             {
                 _logger.Error("Replace State Content - Invalid yaml format.");
-                throw new InvalidArgumentException();
+                throw;
             }
             catch (UnsupportedStateException)
             {
