@@ -35,6 +35,7 @@ namespace SystemsStateManager.Tests
         static RunningService()
         {
             Environment.SetEnvironmentVariable("SKYLINE_DATA_DIR", DataDirectory);
+            AppDomain.CurrentDomain.ProcessExit += (sender, args) => Directory.Delete(DataDirectory, true);
         }
 
         public RunningService(string settings = null)
