@@ -102,7 +102,6 @@ namespace NationalInstruments.Skyline.MessageBus
             if (disposing)
             {
                 _shutdownWait.Unregister(null);
-                MessageService.Stop();
             }
         }
 
