@@ -201,9 +201,9 @@ namespace SystemsStateManager.Tests
         {
             using var service = new RunningService();
 
-            var writer = await RunningService.Json(await service.Get("HandleGetVersionInfo", "Read,nisystemsstate.Write"));
-            var reader = await RunningService.Json(await service.Get("RootEndpointWithVersion?version=v1", "Read"));
-            var unknownVersion = await service.Get("RootEndpointWithVersion?version=v2", "Read");
+            var writer = await RunningService.Json(await service.Get("HandleGetVersionInfo", "nisystemsstate.Read,nisystemsstate.Write"));
+            var reader = await RunningService.Json(await service.Get("RootEndpointWithVersion?version=v1", "nisystemsstate.Read"));
+            var unknownVersion = await service.Get("RootEndpointWithVersion?version=v2", "nisystemsstate.Read");
 
             Assert.True((bool)writer["v1"]["operations"]["deleteStates"]["available"]);
             Assert.True((bool)reader["operations"]["getStates"]["available"]);

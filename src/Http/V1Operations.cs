@@ -12,7 +12,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Http
   {
     public V1Operations(ICollection<string> privileges)
     {
-      var canGet = privileges.Contains("Read");
+      var canGet = privileges.Contains("nisystemsstate.Read");
       var canModify = privileges.Contains("nisystemsstate.Write");
 
       Operations = new V1OperationsOperations
