@@ -106,21 +106,18 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Model
       }
 
       /// <summary>
-      /// Calculate a hash code for the given object based on its name,
-      /// uri, enabled flag and compressed flag.
+      /// Calculate a hash code for the given object based on its name and uri.
       /// </summary>
       /// <returns>Hash code for the <see cref="Feed"/> object.</returns>
       public override int GetHashCode()
       {
-         // The hash also mixes in Enabled and Compressed, which Equals ignores, so two equal feeds
-         // can hash differently and hash-based sets or dictionaries may keep both.
+         // The hash uses the same fields as Equals, so equal feeds always produce the same hash
+         // code.
          var hashCode = 1279289289;
          // Multiplication is unchecked and wraps on overflow by default; a null Name or Uri hashes
          // to 0 through the default comparer.
          hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(Name);
          hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(Uri);
-         hashCode = (hashCode * -1521134295) + Enabled.GetHashCode();
-         hashCode = (hashCode * -1521134295) + Compressed.GetHashCode();
          return hashCode;
       }
    }

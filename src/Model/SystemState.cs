@@ -36,16 +36,15 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Model
         /// <returns>true if equal, false otherwise</returns>
         public bool Equals(SystemState other)
         {
-            // Feeds and Packages are compared without regard to order. The count checks are needed
-            // because Except only finds items missing from the other list, so a longer other list
-            // would otherwise pass. Items are matched with the default equality of Feed and
-            // Package.
+            // Feeds and Packages are compared without regard to order. With equal counts, each
+            // item occurring as often in both lists makes the lists equal, duplicates included.
+            // Items are matched with the default equality of Feed and Package.
             return other != null &&
                 Metadata.Equals(other.Metadata) &&
                 Feeds.Count().Equals(other.Feeds.Count()) &&
-                !Feeds.Except(other.Feeds).Any() &&
+                Feeds.All(feed => Feeds.Count(item => object.Equals(item, feed)) == other.Feeds.Count(item => object.Equals(item, feed))) &&
                 Packages.Count().Equals(other.Packages.Count()) &&
-                !Packages.Except(other.Packages).Any() &&
+                Packages.All(package => Packages.Count(item => object.Equals(item, package)) == other.Packages.Count(item => object.Equals(item, package))) &&
                 ContainsExtraOperations.Equals(other.ContainsExtraOperations);
         }
 
@@ -68,8 +67,9 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Model
             {
                 var hashCode = -1813451133;
                 hashCode = hashCode * -1521134295 + EqualityComparer<SystemStateEntry>.Default.GetHashCode(Metadata);
-                hashCode = hashCode * -1521134295 + EqualityComparer<IEnumerable<Feed>>.Default.GetHashCode(Feeds);
-                hashCode = hashCode * -1521134295 + EqualityComparer<IEnumerable<Package>>.Default.GetHashCode(Packages);
+                // The items' hashes are summed, so the hash does not depend on their order, as Equals.
+                hashCode = hashCode * -1521134295 + (Feeds?.Aggregate(0, (sum, feed) => sum + EqualityComparer<Feed>.Default.GetHashCode(feed)) ?? 0);
+                hashCode = hashCode * -1521134295 + (Packages?.Aggregate(0, (sum, package) => sum + EqualityComparer<Package>.Default.GetHashCode(package)) ?? 0);
                 hashCode = hashCode * -1521134295 + ContainsExtraOperations.GetHashCode();
                 return hashCode;
             }

@@ -116,16 +116,12 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Model
       public override int GetHashCode()
       {
          var hashCode = 1627180606;
-         // The hash includes Id and timestamps, which Equals ignores, so equal entries can hash
-         // differently and hash-based lookups by equality may fail.
-         hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(Id);
+         // The hash uses the same fields as Equals, so equal entries always hash alike.
          hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(Name);
          hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(FileName);
          hashCode = (hashCode * -1521134295) + EqualityComparer<string>.Default.GetHashCode(Description);
          hashCode = (hashCode * -1521134295) + Distribution.GetHashCode();
          hashCode = (hashCode * -1521134295) + Architecture.GetHashCode();
-         hashCode = (hashCode * -1521134295) + CreatedTimestamp.GetHashCode();
-         hashCode = (hashCode * -1521134295) + LastUpdatedTimestamp.GetHashCode();
          return hashCode;
       }
 
