@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using NationalInstruments.Skyline.SystemsStateManager.Errors;
 using NationalInstruments.Skyline.SystemsStateManager.Model;
@@ -32,13 +33,14 @@ namespace SystemsStateManager.Tests
         [Fact]
         public void UnreadableSectionSurvivesAsCustomChunk()
         {
-            var entry = new SaltStateEntry("restart:\n  cmd.run:\n  - name: reboot\nmyfeed:\n  pkgrepo.managed:\n  - name: myfeed\n  - uri: http://feeds/my\n");
+            var entry = new SaltStateEntry("restart:\n  cmd.run:\n  - name: reboot\nweb:\n  pkg.installed:\n  - name: nginx\n  service.running:\n  - name: nginx\nmyfeed:\n  pkgrepo.managed:\n  - name: myfeed\n  - uri: http://feeds/my\n");
 
             entry.SetPackages(new[] { new Package("vim", "8.0") });
             var read = new SaltStateEntry(entry.Serialize());
 
             Assert.True(read.IsCustomState());
             Assert.Contains("cmd.run", entry.Serialize());
+            Assert.DoesNotContain("web_1", entry.Serialize());
             Assert.Equal("myfeed", read.GetFeeds().Single().Name);
             Assert.Equal("vim", read.GetPackages().Single().Name);
         }
@@ -58,13 +60,30 @@ namespace SystemsStateManager.Tests
             Assert.Equal(packages.Select(package => package.Version), read.GetPackages().Select(package => package.Version));
         }
 
-        [Fact]
-        public void PlainOctalLookalikeStaysAString()
+        [Theory]
+        [InlineData("0o9")]
+        [InlineData("0o")]
+        public void PlainOctalLookalikeStaysAString(string version)
         {
-            var read = new SaltStateEntry("packages:\n  pkg.installed:\n  - pkgs:\n    - vim: 0o9\n");
+            var read = new SaltStateEntry("packages:\n  pkg.installed:\n  - pkgs:\n    - vim: " + version + "\n");
 
             Assert.False(read.IsCustomState());
-            Assert.Equal("0o9", read.GetPackages().Single().Version);
+            Assert.Equal(version, read.GetPackages().Single().Version);
+        }
+
+        [Fact]
+        public void DecimalKeepsItsValueUnderACommaDecimalCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Contains("mode: 1.5", new SaltStateEntry("misc:\n  file.managed:\n  - mode: 1.5\n").Serialize());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -45,12 +45,13 @@ namespace SystemsStateManager.Tests
                 ["description"] = "from a file",
                 ["distribution"] = "NI_LINUXRT_NXG",
                 ["architecture"] = "X64"
-            }, GccFile + "reboot:\n  cmd.run:\n  - name: reboot\n");
+            }, GccFile + "reboot:\n  cmd.run:\n  - name: reboot\nempty:\nextra:\n  pkg.installed:\n  - pkgs:\n    - vim: 1.2.3\n");
             var state = await RunningService.Json(response);
 
             Assert.Equal(HttpStatusCode.Created, response.StatusCode);
             Assert.Equal("NI_LINUXRT_NXG", (string)state["distribution"]);
             Assert.Equal("gcc", (string)state["packages"][0]["name"]);
+            Assert.Equal("1.2.3", (string)state["packages"][1]["version"]);
             Assert.True((bool)state["containsExtraOperations"]);
         }
 

@@ -78,8 +78,8 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Revisions
                     stateVersion = branch.Tip.Sha;
                 }
 
-                stateId = GetFileNameOfSpecificVersion(branch.Tip, stateId, stateVersion);
-                if (string.IsNullOrEmpty(stateId))
+                var fileName = GetFileNameOfSpecificVersion(branch.Tip, stateId, stateVersion);
+                if (string.IsNullOrEmpty(fileName))
                 {
                     throw new StateNotFoundException(stateId, stateVersion);
                 }
@@ -87,9 +87,9 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Revisions
                 // Only commits reachable from this branch are searched, so a commit sha from
                 // another branch yields null and ends as StateNotFoundException.
                 var commit = branch.Commits.Where(x => x.Sha == stateVersion).FirstOrDefault();
-                var blob = commit.Tree[stateId].Target as LibGitBlob;
+                var blob = commit.Tree[fileName].Target as LibGitBlob;
 
-                return new StateGitItem(stateId, stateVersion, commit.Message, blob);
+                return new StateGitItem(fileName, stateVersion, commit.Message, blob);
             }
             catch (NullReferenceException)
             {

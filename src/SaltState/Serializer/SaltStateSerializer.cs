@@ -98,16 +98,16 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer
         {
             var newStateChunks = new List<IChunk>();
             string id = stateChunkObject.Key.ToString();
-            // Only sections whose value is a mapping can hold feeds or packages; any other value
-            // is kept as a custom chunk.
-            if (stateChunkObject.Value.GetType() != typeof(Dictionary<object, object>))
+            // Only sections whose value is a mapping can hold feeds or packages; any other value,
+            // an empty one included, is kept as a custom chunk.
+            if (stateChunkObject.Value?.GetType() != typeof(Dictionary<object, object>))
             {
                 return new List<IChunk>() { new CustomChunk(stateChunkObject) };
             }
             var functionObjects = Utilities.GetSpecificType<Dictionary<object, object>>(stateChunkObject.Value);
 
-            // Each function key in the section adds its own chunk wrapping the whole section. A
-            // section with two keys therefore becomes two chunks with the same Id.
+            // Each chunk wraps the whole section, so a section that cannot be read, such as one with
+            // two function keys, is kept as one custom chunk.
             foreach (var functionObject in functionObjects)
             {
                 try
@@ -120,7 +120,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer
                     // any other exception propagates.
                     if (e is ArgumentException || e is InvalidCastException || e is UnsupportedStateException || e is InvalidOperationException || e is ArgumentNullException || e is KeyNotFoundException)
                     {
-                        newStateChunks.Add(new CustomChunk(stateChunkObject));
+                        return new List<IChunk>() { new CustomChunk(stateChunkObject) };
                     }
                     else
                     {

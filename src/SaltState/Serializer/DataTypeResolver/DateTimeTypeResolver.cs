@@ -1,10 +1,12 @@
 using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.DataTypeResolver
 {
     /// <summary>
-    /// Accepts whatever DateTime.TryParse accepts under the current culture; it is tried last,
-    /// after the numeric resolvers.
+    /// Accepts a YAML timestamp, which starts with a year-month-day date, as DateTime.TryParse
+    /// reads it under the invariant culture; it is tried last, after the numeric resolvers.
     /// </summary>
     class DateTimeTypeResolver : DataTypeResolverBase
     {
@@ -23,7 +25,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.D
                     return null;
                 }
                 DateTime dateTimeValue;
-                if (DateTime.TryParse(value, out dateTimeValue))
+                if (Regex.IsMatch(value, @"^\d{4}-\d{1,2}-\d{1,2}") && DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTimeValue))
                 {
                     return dateTimeValue;
                 }

@@ -1,10 +1,11 @@
 using System;
+using System.Globalization;
 
 namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.DataTypeResolver
 {
     /// <summary>
-    /// Extends double.TryParse, which uses the current culture, with the YAML spellings .inf,
-    /// +.inf, -.inf and .nan, ignoring case.
+    /// Extends double.TryParse, with the invariant culture and no group separators, with the YAML
+    /// spellings .inf, +.inf, -.inf and .nan, ignoring case.
     /// </summary>
     public class DoubleTypeResolver : DataTypeResolverBase
     {
@@ -23,7 +24,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.D
                     return null;
                 }
                 double doubleValue = 0;
-                if (double.TryParse(value, out doubleValue))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue))
                 {
                     return doubleValue;
                 }

@@ -53,13 +53,14 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.D
                 if (value.StartsWith("0o", StringComparison.OrdinalIgnoreCase))
                 {
                     // A prefix with no valid octal digits after it, such as "0o9", throws a
-                    // FormatException, which is caught below so the scalar stays a string.
+                    // FormatException, and one with nothing after it an ArgumentException; both are
+                    // caught below so the scalar stays a string.
                     return Convert.ToInt32(value.Substring(2), 8);
                 }
             }
             catch (InvalidCastException)
             { }
-            catch (ArgumentNullException)
+            catch (ArgumentException)
             { }
             catch (InvalidOperationException)
             { }
