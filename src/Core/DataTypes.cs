@@ -54,7 +54,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// <summary>
         /// StateDistribution from HTTP to model types.
         /// </summary>
-        internal static readonly Dictionary<HttpDataTypes.StateDistribution, StateDistribution> HttpToMoldelStateDistribution =
+        internal static readonly Dictionary<HttpDataTypes.StateDistribution, StateDistribution> HttpToModelStateDistribution =
             new Dictionary<HttpDataTypes.StateDistribution, StateDistribution>
                 {
                     { HttpDataTypes.StateDistribution.NiLinuxrt,  StateDistribution.NiLinuxRt },
@@ -65,7 +65,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// <summary>
         /// StateArchitecture from HTTP to model types.
         /// </summary>
-        internal static readonly Dictionary<HttpDataTypes.StateArchitecture, StateArchitecture> HttpToMoldelStateArchitecture =
+        internal static readonly Dictionary<HttpDataTypes.StateArchitecture, StateArchitecture> HttpToModelStateArchitecture =
             new Dictionary<HttpDataTypes.StateArchitecture, StateArchitecture>
                     {
                         { HttpDataTypes.StateArchitecture.Arm, StateArchitecture.Arm },

@@ -14,10 +14,10 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// </summary>
         /// <param name="distribution">state distribution</param>
         /// <returns>state distribution</returns>
-        internal static DataTypes.StateDistribution HttpToMoldelStateDistribution(this HttpTypes.StateDistribution distribution)
+        internal static DataTypes.StateDistribution HttpToModelStateDistribution(this HttpTypes.StateDistribution distribution)
         {
             // The indexer throws KeyNotFoundException for an HTTP value that is not in the map.
-            return DataTypes.HttpToMoldelStateDistribution[distribution];
+            return DataTypes.HttpToModelStateDistribution[distribution];
         }
 
         /// <summary>
@@ -25,9 +25,9 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// </summary>
         /// <param name="architecture">state architecture</param>
         /// <returns>state architecture</returns>
-        internal static DataTypes.StateArchitecture HttpToMoldelStateArchitecture(this HttpTypes.StateArchitecture architecture)
+        internal static DataTypes.StateArchitecture HttpToModelStateArchitecture(this HttpTypes.StateArchitecture architecture)
         {
-            return DataTypes.HttpToMoldelStateArchitecture[architecture];
+            return DataTypes.HttpToModelStateArchitecture[architecture];
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
             // Reverse lookup by value. The map is one to one, so each model value has a single
             // key. If a value is absent, FirstOrDefault returns a default pair, and the result is
             // the HTTP enum's default value rather than an exception.
-            return DataTypes.HttpToMoldelStateDistribution.FirstOrDefault(x => x.Value == distribution).Key;
+            return DataTypes.HttpToModelStateDistribution.FirstOrDefault(x => x.Value == distribution).Key;
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// <returns>state architecture</returns>
         internal static Http.StateArchitecture ModelToHttpStateArchitecture(DataTypes.StateArchitecture architecture)
         {
-            return DataTypes.HttpToMoldelStateArchitecture.FirstOrDefault(x => x.Value == architecture).Key;
+            return DataTypes.HttpToModelStateArchitecture.FirstOrDefault(x => x.Value == architecture).Key;
         }
 
         /// <summary>

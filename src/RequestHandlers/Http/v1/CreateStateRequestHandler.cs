@@ -39,8 +39,8 @@ namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v
 
          // Every HTTP field is converted to its model type before the facade call, so a conversion
          // failure stops the request before any state is created.
-         StateDistribution distribution = state.Distribution.HttpToMoldelStateDistribution();
-         StateArchitecture architecture = state.Architecture.HttpToMoldelStateArchitecture();
+         StateDistribution distribution = state.Distribution.HttpToModelStateDistribution();
+         StateArchitecture architecture = state.Architecture.HttpToModelStateArchitecture();
          List<Feed> feeds = state.Feeds.ToModelFeeds();
          List<Package> packages = state.Packages.ToModelPackages();
 

@@ -29,10 +29,10 @@ namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v
                 // Distribution and architecture are matched on their EnumMember values, which are
                 // the strings sent by clients.
                 var distribution =
-                    HttpToModelHelpers.HttpToMoldelStateDistribution(
+                    HttpToModelHelpers.HttpToModelStateDistribution(
                         GetEnumWhereAttributeIs<StateDistribution>(argumentsMap["distribution"]));
                 var architecture =
-                    HttpToModelHelpers.HttpToMoldelStateArchitecture(
+                    HttpToModelHelpers.HttpToModelStateArchitecture(
                         GetEnumWhereAttributeIs<StateArchitecture>(argumentsMap["architecture"]));
                 // Description is optional, while name and file throw KeyNotFoundException when
                 // absent.
