@@ -136,9 +136,9 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState
             {
                 // Example: version "1.2" becomes ">=1.2". A version that already starts with ">="
                 // is left as it is, so calling this again adds no second prefix.
-                if (package.Name.StartsWith("ni-package-manager", StringComparison.Ordinal) && !package.Version.StartsWith(">=", StringComparison.Ordinal))
+                if (package.Name.StartsWith(StateConstants.PackageManagerName, StringComparison.Ordinal) && !package.Version.StartsWith(StateConstants.PackageManagerVersionPrefix, StringComparison.Ordinal))
                 {
-                    package.Version = ">=" + package.Version;
+                    package.Version = StateConstants.PackageManagerVersionPrefix + package.Version;
                 }
             }
         }

@@ -398,13 +398,13 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
         /// </summary>
         private bool IsValidUpdateKey(string key)
         {
-            return key == "name" ||
-                   key == "description" ||
-                   key == "distribution" ||
-                   key == "architecture" ||
-                   key == "feeds" ||
-                   key == "packages" ||
-                   key == "changeDescription";
+            return key == StateConstants.UpdateNameKey ||
+                   key == StateConstants.UpdateDescriptionKey ||
+                   key == StateConstants.UpdateDistributionKey ||
+                   key == StateConstants.UpdateArchitectureKey ||
+                   key == StateConstants.UpdateFeedsKey ||
+                   key == StateConstants.UpdatePackagesKey ||
+                   key == StateConstants.UpdateChangeDescriptionKey;
         }
 
         public SystemState UpdateState(string id, Dictionary<string, object> changes)
@@ -501,19 +501,19 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
             try
             {
                 object value;
-                if (changes.TryGetValue("name", out value))
+                if (changes.TryGetValue(StateConstants.UpdateNameKey, out value))
                 {
                     state.Name = (string)value;
                 }
-                if (changes.TryGetValue("description", out value))
+                if (changes.TryGetValue(StateConstants.UpdateDescriptionKey, out value))
                 {
                     state.Description = (string)value;
                 }
-                if (changes.TryGetValue("distribution", out value))
+                if (changes.TryGetValue(StateConstants.UpdateDistributionKey, out value))
                 {
                     state.Distribution = (StateDistribution)value;
                 }
-                if (changes.TryGetValue("architecture", out value))
+                if (changes.TryGetValue(StateConstants.UpdateArchitectureKey, out value))
                 {
                     state.Architecture = (StateArchitecture)value;
                 }
@@ -534,11 +534,11 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
             try
             {
                 object value;
-                if (changes.TryGetValue("feeds", out value))
+                if (changes.TryGetValue(StateConstants.UpdateFeedsKey, out value))
                 {
                     state.SetFeeds((List<Feed>)value);
                 }
-                if (changes.TryGetValue("packages", out value))
+                if (changes.TryGetValue(StateConstants.UpdatePackagesKey, out value))
                 {
                     state.SetPackages((List<Package>)value);
                 }
@@ -551,7 +551,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
 
         private bool ContainsContentChange(Dictionary<string, object> changes)
         {
-            return changes.ContainsKey("feeds") || changes.ContainsKey("packages");
+            return changes.ContainsKey(StateConstants.UpdateFeedsKey) || changes.ContainsKey(StateConstants.UpdatePackagesKey);
         }
 
         /// <summary>
@@ -563,7 +563,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
             try
             {
                 object value;
-                if (changes.TryGetValue("changeDescription", out value))
+                if (changes.TryGetValue(StateConstants.UpdateChangeDescriptionKey, out value))
                 {
                     return (string)value;
                 }
@@ -585,7 +585,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
             try
             {
                 object value;
-                if (changes.TryGetValue("name", out value))
+                if (changes.TryGetValue(StateConstants.UpdateNameKey, out value))
                 {
                     return (string)value;
                 }
@@ -707,11 +707,11 @@ namespace NationalInstruments.Skyline.SystemsStateManager.States
             StateArchitecture? newArchitecture = null;
             
             object value;
-            if (changes.TryGetValue("distribution", out value))
+            if (changes.TryGetValue(StateConstants.UpdateDistributionKey, out value))
             {
                 newDistribution = (StateDistribution)value;
             }
-            if (changes.TryGetValue("architecture", out value))
+            if (changes.TryGetValue(StateConstants.UpdateArchitectureKey, out value))
             {
                 newArchitecture = (StateArchitecture)value;
             }

@@ -24,7 +24,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Converters
                 .Single();
             // Only the pkgrepo.managed function describes a feed; any other function makes the
             // state unsupported rather than being skipped.
-            if (Utilities.GetSpecificType<string>(decomposition.Key) != "pkgrepo.managed")
+            if (Utilities.GetSpecificType<string>(decomposition.Key) != StateConstants.FeedFunctionName)
             {
                 throw new UnsupportedStateException();
             }
@@ -80,7 +80,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Converters
                 }
 
                 var decomposition = new Dictionary<object, object>();
-                decomposition.Add("pkgrepo.managed", metadataList);
+                decomposition.Add(StateConstants.FeedFunctionName, metadataList);
 
                 // Each feed gets its own chunk keyed by the feed name, so two feeds with the same
                 // name produce two chunks with the same key.

@@ -21,7 +21,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Converters
             var obj = chunk.GetObject();
             var decomposition = Utilities.GetSpecificType<Dictionary<object, object>>(obj.Value)
                 .Single();
-            if (Utilities.GetSpecificType<string>(decomposition.Key) != "pkg.installed")
+            if (Utilities.GetSpecificType<string>(decomposition.Key) != StateConstants.PackageFunctionName)
             {
                 throw new UnsupportedStateException();
             }
@@ -32,7 +32,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Converters
             // The metadata dictionary must contain only pkgs; extra attributes fail the size check
             // before the lookup.
             Utilities.AssertSize(metadata, 1);
-            var firstAttribute = metadata["pkgs"];
+            var firstAttribute = metadata[StateConstants.PackagesListName];
             foreach (var item in Utilities.GetSpecificType<List<object>>(firstAttribute))
             {
                 var package = Utilities.GetSpecificType<Dictionary<object, object>>(item);
@@ -81,16 +81,16 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Converters
             {
                 new Dictionary<object, object>
                 {
-                    { "pkgs", packageList },
+                    { StateConstants.PackagesListName, packageList },
                 }
             };
 
             var decomposition = new Dictionary<object, object>();
-            decomposition.Add("pkg.installed", metadataList);
+            decomposition.Add(StateConstants.PackageFunctionName, metadataList);
 
             // All packages share one chunk under the fixed key "packages", which is the opposite
             // of feeds getting one chunk each.
-            return new List<PackageChunk>() { new PackageChunk(new KeyValuePair<object, object>("packages", decomposition)) };
+            return new List<PackageChunk>() { new PackageChunk(new KeyValuePair<object, object>(StateConstants.PackagesStateIdDefaultName, decomposition)) };
         }
     }
 }

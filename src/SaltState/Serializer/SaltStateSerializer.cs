@@ -137,9 +137,9 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer
             string functionId = Utilities.GetSpecificType<string>(functionObject.Key);
             switch (functionId)
             {
-                case "pkgrepo.managed":
+                case StateConstants.FeedFunctionName:
                     return new FeedChunk(stateChunkObject);
-                case "pkg.installed":
+                case StateConstants.PackageFunctionName:
                     return new PackageChunk(stateChunkObject);
                 default:
                     // Any function other than pkgrepo.managed or pkg.installed makes the section

@@ -9,6 +9,7 @@ using NationalInstruments.Skyline.SystemsStateManager.Core;
 using NationalInstruments.Skyline.SystemsStateManager.Errors;
 using NationalInstruments.Skyline.SystemsStateManager.Http;
 using NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http;
+using NationalInstruments.Skyline.SystemsStateManager.SaltState;
 using NationalInstruments.Skyline.SystemsStateManager.States;
 
 namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v1
@@ -30,16 +31,16 @@ namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v
                 // the strings sent by clients.
                 var distribution =
                     HttpToModelHelpers.HttpToModelStateDistribution(
-                        GetEnumWhereAttributeIs<StateDistribution>(argumentsMap["distribution"]));
+                        GetEnumWhereAttributeIs<StateDistribution>(argumentsMap[StateConstants.MultiformDataDistributionKey]));
                 var architecture =
                     HttpToModelHelpers.HttpToModelStateArchitecture(
-                        GetEnumWhereAttributeIs<StateArchitecture>(argumentsMap["architecture"]));
+                        GetEnumWhereAttributeIs<StateArchitecture>(argumentsMap[StateConstants.MultiformDataArchitectureKey]));
                 // Description is optional, while name and file throw KeyNotFoundException when
                 // absent.
-                argumentsMap.TryGetValue("description", out var description);
+                argumentsMap.TryGetValue(StateConstants.MultiformDataDescriptionKey, out var description);
 
-                var name = argumentsMap["name"];
-                var file = argumentsMap["file"];
+                var name = argumentsMap[StateConstants.MultiformDataNameKey];
+                var file = argumentsMap[StateConstants.MultiformDataFileKey];
                 string id = facade.ImportState(name, description, distribution, architecture, file);
                 // The state is read back after import so the response reflects what was actually
                 // stored.

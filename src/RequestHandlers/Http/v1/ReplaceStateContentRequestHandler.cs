@@ -3,6 +3,7 @@ using NationalInstruments.Skyline.SystemsStateManager.Core;
 using NationalInstruments.Skyline.SystemsStateManager.Errors;
 using NationalInstruments.Skyline.SystemsStateManager.Http;
 using NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http;
+using NationalInstruments.Skyline.SystemsStateManager.SaltState;
 using NationalInstruments.Skyline.SystemsStateManager.States;
 using System.Collections.Generic;
 
@@ -22,8 +23,8 @@ namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v
             {
                 // The change description is optional; id and file are required.
                 argumentsMap.TryGetValue("changeDescription", out var changeDescription);
-                var id = argumentsMap["id"];
-                var file = argumentsMap["file"];
+                var id = argumentsMap[StateConstants.MultiformDataIdKey];
+                var file = argumentsMap[StateConstants.MultiformDataFileKey];
 
                 return ModelToHttpHelpers.ToHttpState(facade.ReplaceStateContent(id, file, changeDescription), id);
             }

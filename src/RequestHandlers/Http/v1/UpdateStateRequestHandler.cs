@@ -8,6 +8,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v
    using NationalInstruments.Skyline.SystemsStateManager.Core;
    using NationalInstruments.Skyline.SystemsStateManager.Errors;
    using NationalInstruments.Skyline.SystemsStateManager.Http;
+   using NationalInstruments.Skyline.SystemsStateManager.SaltState;
    using NationalInstruments.Skyline.SystemsStateManager.States;
 
    /// <summary>
@@ -37,35 +38,35 @@ namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http.v
          var update = new Dictionary<string, object>();
          if (patch.IsNameSet)
          {
-            update["name"] = patch.Name;
+            update[StateConstants.UpdateNameKey] = patch.Name;
          }
          if (patch.IsDescriptionSet)
          {
-            update["description"] = patch.Description;
+            update[StateConstants.UpdateDescriptionKey] = patch.Description;
          }
          if (patch.IsDistributionSet)
          {
             // Distribution and architecture are passed in their HTTP form, unlike feeds and
             // packages, which are converted to model lists first.
-            update["distribution"] = patch.Distribution;
+            update[StateConstants.UpdateDistributionKey] = patch.Distribution;
          }
          if (patch.IsArchitectureSet)
          {
-            update["architecture"] = patch.Architecture;
+            update[StateConstants.UpdateArchitectureKey] = patch.Architecture;
          }
          if (patch.IsFeedsSet)
          {
-            update["feeds"] = patch.Feeds.ToModelFeeds();
+            update[StateConstants.UpdateFeedsKey] = patch.Feeds.ToModelFeeds();
          }
          if (patch.IsPackagesSet)
          {
-            update["packages"] = patch.Packages.ToModelPackages();
+            update[StateConstants.UpdatePackagesKey] = patch.Packages.ToModelPackages();
          }
          if (patch.IsChangeDescriptionSet)
          {
             // The change description is stored only in the update map and is not a state field, so
             // it applies only to this change.
-            update["changeDescription"] = patch.ChangeDescription;
+            update[StateConstants.UpdateChangeDescriptionKey] = patch.ChangeDescription;
          }
 
          var newState = facade.UpdateState(id, update);
