@@ -418,15 +418,12 @@ namespace NationalInstruments.Skyline.SystemsStateManager
         /// <returns></returns>
         public RootEndpointResponse HandleGetVersionInfo(IHttpRequest request)
         {
-            // The version string is a fixed literal and is not read from the assembly, so it must
-            // be edited by hand when it should change.
-            var rootEnpointResponse = new RootEndpointResponse
+            // The version is the file version constant, not one read from the built assembly.
+            return new RootEndpointResponse
             {
-                Version = "18.5.0.55361",
+                Version = NationalInstruments.Internal.NIAssemblyInfo.FileVersion,
                 V1 = new V1Operations(request.Data.Privileges)
             };
-
-            return rootEnpointResponse;
         }
         #endregion
         #region Import/Upload state

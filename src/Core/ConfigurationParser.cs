@@ -71,10 +71,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         /// <returns>The states collection name.</returns>
         public static string GetStatesCollectionName(ServiceSettings serviceSettings)
         {
-            // States collection name
-            var statesCollectionName = serviceSettings.GetSettingOrDefault(MongoStatesCollectionName, DefaultMongoStatesCollectionName);
-
-            return statesCollectionName;
+            return serviceSettings.GetSettingOrDefault(MongoStatesCollectionName, DefaultMongoStatesCollectionName);
         }
 
         /// <summary>

@@ -149,7 +149,7 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
         {
             // Id comes from the parameter, not from the metadata. Both enum values use the reverse
             // lookups above.
-            var response = new Http.StateResponse
+            return new Http.StateResponse
             {
                 Id = id,
                 Name = state.Metadata.Name,
@@ -163,8 +163,6 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
                 Packages = ToHttpPackages(state.Packages),
                 Feeds = ToHttpFeeds(state.Feeds)
             };
-
-            return response;
         }
     }
 }

@@ -1,4 +1,4 @@
-                using NationalInstruments.Skyline.SkylineUtilities.WebServices;
+using NationalInstruments.Skyline.SkylineUtilities.WebServices;
 using NationalInstruments.Skyline.SystemsStateManager.Errors;
 using System.Collections.Generic;
 using System.Globalization;
@@ -35,17 +35,13 @@ namespace NationalInstruments.Skyline.SystemsStateManager.RequestHandlers.Http
             var attachment = inline != true;
             var encodedText = Encoding.UTF8.GetBytes(content);
 
-            // The length counts UTF-8 bytes, not characters, because that is the exact body
-            // written below.
-            int encodedTextContentLength =
-                encodedText.Length;
-
             var headers = new Dictionary<string, string>
             {
                 ["Content-Disposition"] =
-                    (attachment ? "attachment" : "inline") + "; filename=\"" + name + "\""
-                ,
-                ["Content-Length"] = encodedTextContentLength.ToString(CultureInfo.InvariantCulture)
+                    (attachment ? "attachment" : "inline") + "; filename=\"" + name + "\"",
+                // The length counts UTF-8 bytes, not characters, because that is the exact body
+                // written below.
+                ["Content-Length"] = encodedText.Length.ToString(CultureInfo.InvariantCulture)
             };
 
             // Disposing the writer closes the response stream, which completes the response.

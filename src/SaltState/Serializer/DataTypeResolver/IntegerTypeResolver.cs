@@ -22,14 +22,12 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.D
             {
                 return null;
             }
-            object intValue = null;
-            intValue = GetIntegerAndHexaValue(value);
+            var intValue = GetIntegerAndHexaValue(value);
             if (intValue != null)
             {
                 return intValue;
             }
-            intValue = GetOctalValue(value);
-            return intValue;
+            return GetOctalValue(value);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "Dot net bug of ConvertFromString method")]
@@ -49,13 +47,12 @@ namespace NationalInstruments.Skyline.SystemsStateManager.SaltState.Serializer.D
         {
             try
             {
-                string value = inputValue;
-                if (value.StartsWith("0o", StringComparison.OrdinalIgnoreCase))
+                if (inputValue.StartsWith("0o", StringComparison.OrdinalIgnoreCase))
                 {
                     // A prefix with no valid octal digits after it, such as "0o9", throws a
                     // FormatException, and one with nothing after it an ArgumentException; both are
                     // caught below so the scalar stays a string.
-                    return Convert.ToInt32(value.Substring(2), 8);
+                    return Convert.ToInt32(inputValue.Substring(2), 8);
                 }
             }
             catch (InvalidCastException)
