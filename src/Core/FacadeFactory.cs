@@ -46,14 +46,14 @@ namespace NationalInstruments.Skyline.SystemsStateManager.Core
                 new LibGit2Sharp.RepositoryOptions { Identity = new LibGit2Sharp.Identity(GitIdentityName, GitIdentityEmail) });
             // The item provider and the revision provider share one context and one branch, so
             // stored items and their revisions come from the same history.
-            var revisionsDataProvider = new GitDataProvider<StringItem>(gitContext, GitBranch, new StringSerializer());
+            var gitDataProvider = new GitDataProvider<StringItem>(gitContext, GitBranch, new StringSerializer());
 
             var revisionProvider = new GitRevisionProvider(gitContext, GitBranch);
 
             return new SystemsStateManagerFacade(
                 logger,
                 statesDataProvider,
-                revisionsDataProvider,
+                gitDataProvider,
                 revisionProvider);
         }
     }
